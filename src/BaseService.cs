@@ -7,7 +7,7 @@ namespace FunnySound.MobileServices
 {
     public class BaseService
     {
-        private const string ServerUrl = "http://audio-api.example/api/";
+        private static readonly string ServerUrl = System.Environment.GetEnvironmentVariable("AUDIO_API_URL") ?? "http://audio-api.example/api/";
         private const string MediaType = "application/json";
 
         public BaseService()
