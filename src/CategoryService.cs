@@ -18,8 +18,8 @@ namespace FunnySound.MobileServices
             if (string.IsNullOrEmpty(response))
                 return new Category[0];
             // The JSON text "null" deserializes to a null array that reaches the caller.
-            var records = (Category[])JsonConvert.DeserializeObject(response, typeof(Category[]));
-            return records;
+            var categories = (Category[])JsonConvert.DeserializeObject(response, typeof(Category[]));
+            return categories;
         }
     }
 }
